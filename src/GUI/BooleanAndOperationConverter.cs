@@ -1,0 +1,40 @@
+using System;
+using System.Globalization;
+using System.Windows.Data;
+
+namespace Eir.GUI
+{
+    /// <summary>  
+    /// Multi-value converter which performs an and operation with multiple boolean operations.  
+    /// </summary>  
+    public class BooleanAndOperationConverter : IMultiValueConverter
+    {
+        // Methods
+
+        /// <summary>    
+        /// Converts an array of values into a single value of boolean type    
+        /// </summary>    
+        public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
+        {
+            // Every value must be a bool; anything else, such as DependencyProperty.UnsetValue,
+            // throws on the cast.
+            foreach (object oValue in values)
+            {
+                if (!(bool)oValue)
+                {
+                    return false;
+                }
+            }
+            // An empty array gives true.
+            return true;
+        }
+
+        /// <summary>    
+        /// Not supported    
+        /// </summary>    
+        public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
+        {
+            throw new NotSupportedException();
+        }
+    }
+}

@@ -1,3 +1,4 @@
+using EirLibrary.Tools;
 using Microsoft.Win32;
 using System;
 using System.Diagnostics;
@@ -96,6 +97,21 @@ namespace EirLibrary.Trace
                     throw new TraceManagerException($"'{fileName} {arguments}' failed with exit code {process.ExitCode}.");
                 }
                 return output;
+            }
+        }
+
+        /// <summary>
+        /// Runs one step of a best effort job: a failure is logged and the job goes on.
+        /// </summary>
+        internal static void TryOrLog(string step, Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception e)
+            {
+                Log.Instance.Add($"Can't {step}.", e);
             }
         }
     }

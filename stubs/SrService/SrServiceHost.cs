@@ -54,25 +54,35 @@ namespace SrService
 
         private void Serve()
         {
+            // The next server instance is made before the current one closes, so that a client
+            // never finds the pipe gone between two requests.
+            NamedPipeServerStream server = NewServer();
             while (!_stopping)
             {
-                try
+                server.WaitForConnection();
+                using (NamedPipeServerStream pipe = server)
                 {
-                    using (var pipe = new NamedPipeServerStream(PipeName, PipeDirection.InOut))
+                    server = NewServer();
+                    try
                     {
-                        pipe.WaitForConnection();
                         string request = new StreamReader(pipe).ReadLine();
                         if (request != null)
                         {
                             new StreamWriter(pipe) { AutoFlush = true }.WriteLine(Handle(request.Split('\t')));
                         }
                     }
-                }
-                catch (IOException e)
-                {
-                    Console.Error.WriteLine($"SrService stand-in: {e.Message}");
+                    catch (IOException e)
+                    {
+                        Console.Error.WriteLine($"SrService stand-in: {e.Message}");
+                    }
                 }
             }
+            server.Dispose();
+        }
+
+        private static NamedPipeServerStream NewServer()
+        {
+            return new NamedPipeServerStream(PipeName, PipeDirection.InOut, NamedPipeServerStream.MaxAllowedServerInstances);
         }
 
         private string Handle(string[] request)

@@ -5,8 +5,6 @@ using Eir.Infrastructure;
 using Eir.Tools;
 using EirLibrary.Localization;
 using EirLibrary.Model;
-using EirLibrary.Options;
-using EirLibrary.Session;
 using EirLibrary.Trace;
 using System.Collections.Generic;
 

@@ -2,7 +2,6 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Windows;
 using EirLibrary.Localization;
-using EirLibrary.Session;
 using EirLibrary.Trace;
 using Eir.Tools;
 using System.Windows.Controls;
@@ -40,7 +39,7 @@ namespace Eir.GUI
                 case NotifyCollectionChangedAction.Add:
                     // Only the first item of each Add is shown. Other actions are ignored.
                     var lastMessage = e.NewItems.Cast<NotificationVM>().First();
-                    MessageBox.Show(lastMessage.Message, Message.Get("windowTitle"), MessageBoxButton.OK, lastMessage.Type == EEventType.Error ? MessageBoxImage.Error : MessageBoxImage.Information);
+                    MessageBox.Show(lastMessage.Message, Message.Get("windowTitle"), MessageBoxButton.OK, lastMessage.Type == NotificationVM.EType.Error ? MessageBoxImage.Error : MessageBoxImage.Information);
                     break;
             }
         }

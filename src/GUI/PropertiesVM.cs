@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Media;
 using Eir.Infrastructure;
 using Eir.Tools;
-using Eir.Tools.Interfaces;
 using EirLibrary.Localization;
 using EirLibrary.Model;
 

@@ -98,6 +98,11 @@ namespace Eir.TraceManager
             // fills this same model.
             this._propertiesController.MainModel = this._mainModel; // Init TracePropertiesController! with MainModel
 
+            // Start GUI before loading, so that a load failure is shown; an empty properties tree
+            // stands in until the loaded one replaces it below.
+            this._viewModel.PropertiesVm = new Eir.GUI.PropertiesVM();
+            StartGUI();
+
             // A running session keeps its own properties, so a config file given at launch is
             // ignored and the defaults are loaded instead.
             if (!string.IsNullOrEmpty(_argConfigFilePath) && _propertiesController.IsSessionRunning)
@@ -111,14 +116,12 @@ namespace Eir.TraceManager
                 LoadProperties(_argConfigFilePath);
             }
 
-            this._viewModel.PropertiesVm = new Eir.GUI.PropertiesVM();
+            Eir.GUI.PropertiesVM propertiesVm = new Eir.GUI.PropertiesVM();
             // The properties tree reads the model, so it is built only after LoadProperties has
             // filled it.
-            this._viewModel.PropertiesVm.PropertiesList = Eir.GUI.PropertiesArborescenceBuilder.GetPropertiesList(this._viewModel.PropertiesVm, _mainModel, _viewModel); // Initialize PropertiesList
-            this._viewModel.PropertiesVm.CheckState();
-
-            // Start GUI
-            StartGUI();
+            propertiesVm.PropertiesList = Eir.GUI.PropertiesArborescenceBuilder.GetPropertiesList(propertiesVm, _mainModel, _viewModel); // Initialize PropertiesList
+            propertiesVm.CheckState();
+            this._viewModel.PropertiesVm = propertiesVm;
 
             // Initialize Eir
             InitEir(); // For the case where the controller was restarted
@@ -498,7 +501,7 @@ namespace Eir.TraceManager
             catch (Exception e)
             {
                 CleanTraceSession();
-                _log.Add("TraceManagerController!StartTrace() : error", e);
+                _log.Add("TraceManagerController!StopTrace() : error", e);
                 ShowNotification("userMsgStopError", Eir.GUI.NotificationVM.EType.Error);
             }
         }
@@ -550,9 +553,9 @@ namespace Eir.TraceManager
                 // Not MVVM : but it works so ...
                 // Create and fill PropertiesList
                 Eir.GUI.PropertiesVM propertiesVm = new Eir.GUI.PropertiesVM();
-                // The list is built from the current PropertiesVm, then assigned to a new
-                // PropertiesVM that replaces it so the view rebinds.
-                propertiesVm.PropertiesList = Eir.GUI.PropertiesArborescenceBuilder.GetPropertiesList(_viewModel.PropertiesVm, _mainModel, _viewModel); // Initialize PropertiesList
+                // The list is built under the new PropertiesVM, which replaces the current one so
+                // the view rebinds.
+                propertiesVm.PropertiesList = Eir.GUI.PropertiesArborescenceBuilder.GetPropertiesList(propertiesVm, _mainModel, _viewModel); // Initialize PropertiesList
                 propertiesVm.CheckState();
                 // Fill other MainVM
                 _viewModel.StartType = _mainModel.SessionStartType;
@@ -584,7 +587,7 @@ namespace Eir.TraceManager
                 }
                 // Shutdown is reached only if Process.Start did not throw, that is once the
                 // elevated process was launched.
-                Application.Current.Shutdown();
+                System.Windows.Application.Current.Shutdown();
             }
             catch (Exception e)
             {
@@ -596,7 +599,7 @@ namespace Eir.TraceManager
                 // the registry keys and resume file are reset so no start is replayed.
                 if (_propertiesController.IsSessionRunning)
                 {
-                    Application.Current.Shutdown(); // Back to previous state
+                    System.Windows.Application.Current.Shutdown(); // Back to previous state
                 }
                 else
                 {

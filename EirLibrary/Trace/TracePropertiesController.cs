@@ -92,7 +92,7 @@ namespace EirLibrary.Trace
         {
             using (RegistryKey key = Registry.CurrentUser.OpenSubKey(RegistryKeyPath))
             {
-                return Convert.ToInt32(key?.GetValue(name, 0) ?? 0) != 0;
+                return Convert.ToInt32(key?.GetValue(name) ?? 0) != 0;
             }
         }
 

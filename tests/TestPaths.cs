@@ -1,3 +1,4 @@
+using EirLibrary.Trace;
 using System;
 using System.IO;
 
@@ -15,6 +16,15 @@ namespace EirLibrary.Tests
             // The stand-ins of psr, netsh and the other commands come first, as on a machine
             // without them.
             Environment.SetEnvironmentVariable("PATH", StandInsDir + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+        }
+
+        /// <summary>Starts a test with no result folder left by another.</summary>
+        public static void DeleteResultFolder()
+        {
+            if (Directory.Exists(TraceResultController.ResultDirPath))
+            {
+                Directory.Delete(TraceResultController.ResultDirPath, true);
+            }
         }
     }
 }

@@ -13,10 +13,7 @@ namespace EirLibrary.Tests
     {
         private static MainModel ModelWithResultFolder()
         {
-            if (Directory.Exists(TraceResultController.ResultDirPath))
-            {
-                Directory.Delete(TraceResultController.ResultDirPath, true);
-            }
+            TestPaths.DeleteResultFolder();
             Directory.CreateDirectory(TraceResultController.ResultDirPath);
             File.WriteAllText(Path.Combine(TraceResultController.ResultDirPath, "psr.zip"), "steps");
             Log.Instance.Add("session stopped", Log.Level.Info);
@@ -99,10 +96,7 @@ namespace EirLibrary.Tests
         [Fact]
         public void WithoutAResultFolderNothingIsAsked()
         {
-            if (Directory.Exists(TraceResultController.ResultDirPath))
-            {
-                Directory.Delete(TraceResultController.ResultDirPath, true);
-            }
+            TestPaths.DeleteResultFolder();
             var controller = new TestTraceResultController(new MainModel());
 
             controller.FinalizeTraceSession(TempZipPath());

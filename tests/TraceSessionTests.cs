@@ -28,10 +28,7 @@ namespace EirLibrary.Tests
         public void StartThenStopLeavesEveryTraceInTheResultFolder()
         {
             Assert.True(Directory.Exists(TestPaths.StandInsDir));
-            if (Directory.Exists(TraceResultController.ResultDirPath))
-            {
-                Directory.Delete(TraceResultController.ResultDirPath, true);
-            }
+            TestPaths.DeleteResultFolder();
             var controller = new TestTraceManagerController(TickedModel());
 
             using (new SrServiceHost())

@@ -16,11 +16,11 @@ namespace Eir.GUI
         /// </summary>    
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
-            // Every value must be a bool; anything else, such as DependencyProperty.UnsetValue,
-            // throws on the cast.
+            // A value that is not a bool, such as DependencyProperty.UnsetValue while the bindings
+            // initialise, counts as false.
             foreach (object oValue in values)
             {
-                if (!(bool)oValue)
+                if (!(oValue is bool) || !(bool)oValue)
                 {
                     return false;
                 }

@@ -171,9 +171,10 @@ namespace Eir.GUI
                     {
                         if (value)
                         {
-                            // Add is called without a check. Duplicates are kept out only because
-                            // SetIsChecked returns early when the value is unchanged.
-                            mainModel.SystemProp.EventLogs.LogsList.Add(eventLog.Log);
+                            // A log already in LogsList, as when its state is restored below, is
+                            // not added twice.
+                            if (!mainModel.SystemProp.EventLogs.LogsList.Contains(eventLog.Log))
+                                mainModel.SystemProp.EventLogs.LogsList.Add(eventLog.Log);
                             if (isNeededPrivileges)
                             {
                                 mainModel.RunAsAdmin = true;

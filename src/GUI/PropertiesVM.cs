@@ -45,9 +45,9 @@ namespace Eir.GUI
         }
 
         /// <summary>
-        /// Binds straight to a PropertyModel's IsEnabled flag.
+        /// Binds straight to a PropertyModel's IsEnabled flag; the initial state follows the flag.
         /// </summary>
-        public PropertiesVM(PropertyModel propModel, bool isChecked = false) : this((v) => propModel.IsEnabled = v, () => propModel.IsEnabled, isChecked)
+        public PropertiesVM(PropertyModel propModel, bool isChecked = false) : this((v) => propModel.IsEnabled = v, () => propModel.IsEnabled, isChecked || propModel.IsEnabled)
         {          
             
         }

@@ -30,7 +30,7 @@ namespace Eir.Application
             if (windowHandle != IntPtr.Zero)
             {
                 
-                if (NativeMethods.IsIconic(windowHandle) == true)
+                if (NativeMethods.IsIconic(windowHandle))
                 {
                     // Restore window if minimised
                     NativeMethods.ShowWindowAsync(windowHandle, SW_RESTORE);

@@ -84,7 +84,7 @@ namespace Eir.Tools
             }
             catch (Exception e)
             {
-                Log.Instance.Add($"Couldn't retrieve the UAC shield icon.", e);
+                Log.Instance.Add("Couldn't retrieve the UAC shield icon.", e);
             }
 
             // Null when the icon could not be loaded; callers must allow a missing image.

@@ -322,7 +322,7 @@ namespace Eir.TraceManager
                 // Any failure resets the session and shows the init warning instead of closing the
                 // application.
                 CleanTraceSession();
-                _log.Add(string.Format("GuiTraceManagerController!InitEir() : error, can't connect to SrService.", new object[] { }), sr);
+                _log.Add("GuiTraceManagerController!InitEir() : error, can't connect to SrService.", sr);
                 _viewModel.EirInitWarningMsgEnabled = true;
                 // An exception is raised in _sessionController.InitTrace : application shall stop
             }

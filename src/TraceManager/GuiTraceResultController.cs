@@ -49,7 +49,7 @@ namespace Eir.TraceManager
                     comment = commentDlg.Comment.Text;
                 }
 
-                string userCommentFilePath = Path.Combine(ResultDirPath, $"{CommentFileName}");
+                string userCommentFilePath = Path.Combine(ResultDirPath, CommentFileName);
 
                 if (!string.IsNullOrWhiteSpace(comment))
                 {
@@ -82,7 +82,6 @@ namespace Eir.TraceManager
                 }
                 zipFilePath = saveFileDialog.FileName;
             }
-            var zipFileInfo = new FileInfo(zipFilePath);
             if (File.Exists(zipFilePath))
             {
                 // CreateFromDirectory throws if the target exists, so an existing file is deleted

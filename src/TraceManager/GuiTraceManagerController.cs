@@ -216,8 +216,7 @@ namespace Eir.TraceManager
                 if (!SrServiceFeaturesChecked && !_mainModel.SystemProp.Psr.IsEnabled && !_mainModel.NetworkProp.NetshTrace.IsEnabled)
                 {
                     // Nothing to perform !
-                    GuiTraceResultController _resultController = new GuiTraceResultController(_mainModel, _viewModel);
-                    _resultController.FinalizeTraceSession();
+                    new GuiTraceResultController(_mainModel, _viewModel).FinalizeTraceSession();
                     _propertiesController.IsSessionRunning = false;
                 }
                 else
@@ -371,8 +370,7 @@ namespace Eir.TraceManager
                         PrivilegeElevation();
                         return;
                     }
-                    GuiTraceResultController _resultController = new GuiTraceResultController(_mainModel, _viewModel);
-                    _resultController.FinalizeTraceSession();
+                    new GuiTraceResultController(_mainModel, _viewModel).FinalizeTraceSession();
                 }
                 else
                 {
@@ -476,8 +474,7 @@ namespace Eir.TraceManager
 
                     // Results are collected only when traces actually ran; a boot start that is
                     // only pending has nothing to zip.
-                    GuiTraceResultController _resultController = new GuiTraceResultController(_mainModel, _viewModel);
-                    _resultController.FinalizeTraceSession();
+                    new GuiTraceResultController(_mainModel, _viewModel).FinalizeTraceSession();
                 }
 
                 SetViewState(false, "sessionStateDefault");

@@ -173,8 +173,7 @@ namespace Eir.GUI
         /// <summary>
         /// Built once per type and shared by every instance, as are the icons below.
         /// </summary>
-        private static readonly ImageSource _StaticShieldIcon = ShieldUAC.GetImageSource();
-        public static ImageSource ShieldIcon { get; } = _StaticShieldIcon;
+        public static ImageSource ShieldIcon { get; } = ShieldUAC.GetImageSource();
       
 
 
@@ -182,21 +181,16 @@ namespace Eir.GUI
         /// Resource names must match the embedded resource names exactly, including the namespace
         /// prefix.
         /// </summary>
-        private static readonly SvgPath _StartTracesIcon = SvgPathFinder.FindInResources(StartTracesIconResourceName);
-        public static SvgPath StartTracesIcon { get; } = _StartTracesIcon;
+        public static SvgPath StartTracesIcon { get; } = SvgPathFinder.FindInResources(StartTracesIconResourceName);
 
-        private static readonly SvgPath _StopTracesIcon = SvgPathFinder.FindInResources(StopTracesIconResourceName);
-        public static SvgPath StopTracesIcon { get; } = _StopTracesIcon;
+        public static SvgPath StopTracesIcon { get; } = SvgPathFinder.FindInResources(StopTracesIconResourceName);
 
 
-        private static readonly SvgPath _SaveIcon = SvgPathFinder.FindInResources(SaveIconResourceName);
-        public static SvgPath SaveIcon { get; } = _SaveIcon;
+        public static SvgPath SaveIcon { get; } = SvgPathFinder.FindInResources(SaveIconResourceName);
 
-        private static readonly SvgPath _ImportIcon = SvgPathFinder.FindInResources(ImportIconResourceName);
-        public static SvgPath ImportIcon { get; } = _ImportIcon;
+        public static SvgPath ImportIcon { get; } = SvgPathFinder.FindInResources(ImportIconResourceName);
 
-        private static readonly SvgPath _WarningIcon = SvgPathFinder.FindInResources(WarningIconResourceName);
-        public static SvgPath WarningIcon { get; } = _WarningIcon;
+        public static SvgPath WarningIcon { get; } = SvgPathFinder.FindInResources(WarningIconResourceName);
 
         #endregion
     }

@@ -31,8 +31,8 @@ namespace EirLibrary.Localization
             { "importButton", "Import" },
             { "psrWarningMsg", "The Problem Steps Recorder only records the applications run with the same rights: tick \"Run as administrator\" to record them all." },
             { "eirInitWarningMsg", "Eir could not reach SrService or resume the previous session: see Eir.log." },
-            { "__rep_mb__", "MB" },
-            { "__rep_gb__", "GB" },
+            { "megabyteUnit", "MB" },
+            { "gigabyteUnit", "GB" },
 
             // Properties tree
             { "sesPropTitle", "Product traces" },

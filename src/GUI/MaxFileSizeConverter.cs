@@ -19,10 +19,10 @@ namespace Eir.GUI
             }
             var maxSize = (int)(MainModel.MaxFileSizeEnum)value;
             if (maxSize < 1024) {
-                return $"{maxSize} {Message.Get("__rep_mb__")}";
+                return $"{maxSize} {Message.Get("megabyteUnit")}";
             }
             // Integer division drops any remainder, so 1536 shows as "1 GB".
-            return $"{maxSize/1024} {Message.Get("__rep_gb__")}";
+            return $"{maxSize/1024} {Message.Get("gigabyteUnit")}";
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
